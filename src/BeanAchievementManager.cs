@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using _Game._Scripts;
 
 /// <summary>
 /// One achievement. Its type, together with either value or keyword, decides when it unlocks. The

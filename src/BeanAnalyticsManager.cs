@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using PriraRen.Skeleton.Analytics;
 using PriraRen.Skeleton.Analytics.Managers;
-using _Game._Scripts;
 
 /// <summary>
 /// Wraps AnalyticsManager.Instance with fixed event names and parameter keys. Renaming a key

@@ -4,8 +4,6 @@ using UnityEngine;
 using Firebase.Analytics;
 using Firebase.RemoteConfig;
 using DalmeTor.OneTapUI;
-using Security;
-using UnityEngine.Analytics;
 using Random = UnityEngine.Random;
 
 public class BeanAppManager : MonoBehaviour

@@ -1,6 +1,7 @@
 using System.Diagnostics;        // Needed for the conditional (do not remove)
 using System;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 public class GCDebug {
     // Conditional attribute allows to use 'system defines' to

@@ -348,9 +348,9 @@ public class PromotionManager : PriraRen.Skeleton.AbstractBootInstance
 
 		if (!data.Enabled) return data;
 		
-		PriraRen.Skeleton.Analytics.Managers.RemoteConfigManager.Instance.GetConfigValue(PREFIX + "StartDate", ref data.StartDate, forceUpdate:true);
-		PriraRen.Skeleton.Analytics.Managers.RemoteConfigManager.Instance.GetConfigValue(PREFIX + "ExpiryDate", ref data.ExpiryDate, forceUpdate:true);
-		PriraRen.Skeleton.Analytics.Managers.RemoteConfigManager.Instance.GetConfigValue(PREFIX + "PromoCount", ref data.PromoCount, forceUpdate:true);
+		PriraRen.Skeleton.Analytics.Managers.RemoteConfigManager.Instance.GetConfigValue(PREFIX + "StartDate", ref data.StartDate, skipVerification:true);
+		PriraRen.Skeleton.Analytics.Managers.RemoteConfigManager.Instance.GetConfigValue(PREFIX + "ExpiryDate", ref data.ExpiryDate, skipVerification:true);
+		PriraRen.Skeleton.Analytics.Managers.RemoteConfigManager.Instance.GetConfigValue(PREFIX + "PromoCount", ref data.PromoCount, skipVerification:true);
 
 		data.options = new List<MiniPromoOption>();
 		// Config keys are numbered from 1, so option n is read from keys ending in n and stored at
@@ -359,8 +359,8 @@ public class PromotionManager : PriraRen.Skeleton.AbstractBootInstance
 		{
 			var option = new MiniPromoOption();
 			
-			PriraRen.Skeleton.Analytics.Managers.RemoteConfigManager.Instance.GetConfigValue(PREFIX + "AffirmativeAction" + num, ref option.AffirmativeAction, forceUpdate:true);
-			PriraRen.Skeleton.Analytics.Managers.RemoteConfigManager.Instance.GetConfigValue(PREFIX + "ImageURL" + num, ref option.ImageUrl, forceUpdate:true);
+			PriraRen.Skeleton.Analytics.Managers.RemoteConfigManager.Instance.GetConfigValue(PREFIX + "AffirmativeAction" + num, ref option.AffirmativeAction, skipVerification:true);
+			PriraRen.Skeleton.Analytics.Managers.RemoteConfigManager.Instance.GetConfigValue(PREFIX + "ImageURL" + num, ref option.ImageUrl, skipVerification:true);
 
 			data.options.Add(option);
 		}

@@ -1,4 +1,3 @@
-using Security;
 namespace PriraRen.Skeleton
 {
 	/// <summary>

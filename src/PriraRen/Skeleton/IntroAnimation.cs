@@ -22,7 +22,7 @@ namespace PriraRen.Skeleton
 			
 			// After a scene transition the animation plays here with no callback. When it ends,
 			// WaitForAnimationToEnd logs an error and does nothing else.
-			if (BootManager.state == BootManager.eBootState.SCENE_TRANSITION)
+			if (BootManager.state == BootManager.BootState.COMPLETE)
 			{
 				// assume the animation has played on application launch. animation events normally fire after the scene transition is finished
 				PlayAnimation();

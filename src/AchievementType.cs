@@ -1,0 +1,6 @@
+public enum AchievementType
+{
+    SCORE,
+    COIN,
+    UNLOCK
+}

@@ -1,0 +1,4 @@
+public enum CrossPromotionPlacementEnum
+{
+    APP_LAUNCH
+}

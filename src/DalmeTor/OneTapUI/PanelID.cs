@@ -1,0 +1,12 @@
+namespace DalmeTor.OneTapUI
+{
+    public enum PanelID
+    {
+        INTRO,
+        GAMEPLAY,
+        HOME,
+        SETTINGS,
+        LOVE,
+        STORE
+    }
+}
