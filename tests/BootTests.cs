@@ -9,7 +9,7 @@ public class BootTests
     [Fact]
     public void BootFillsTheBarThenOpensIntroAndCountsSessions()
     {
-        Engine.Reset(Game.NewDataFolder());
+        Engine.Reset(Game.FreshDevice());
         Scenes.Register();
         Engine.Start();
         LoadingScreen t_loading = Object.FindObjectOfType<LoadingScreen>();
@@ -36,7 +36,7 @@ public class BootTests
     [Fact]
     public void PhaseWithNoInstancesStillCompletes()
     {
-        Engine.Reset(Game.NewDataFolder());
+        Engine.Reset(Game.FreshDevice());
         Engine.AddScene(0, "Boot", () =>
         {
             var t_boot = new GameObject("Boot").AddComponent<BootManager>();
