@@ -7,7 +7,7 @@ public class InternetCheck {
 
     private delegate void InternetResultDelegate(bool connected);
     const int timeOut = 10000; //10 sec
-    static readonly string webAddress = Environment.GetEnvironmentVariable("INTERNET_CHECK_URL") ?? "http://www.google.com";
+    static string webAddress => Environment.GetEnvironmentVariable("INTERNET_CHECK_URL") ?? "http://www.google.com";
 
     public InternetCheck() {
     }
