@@ -77,11 +77,11 @@ public class WallpaperManager : MonoBehaviour
                     unlockedThemeIDs.Add(m_gameDataLoader.StoreLoaderData.Items[i].id);
             }
 
-            // The fallback requires at least two items. Unless two or more candidates remain,
+            // The fallback requires at least two items. Unless a candidate remains,
             // Items[1] is used.
             string randomThemeID = m_gameDataLoader.StoreLoaderData.Items[1].id;
 
-            if (unlockedThemeIDs.Count > 1)
+            if (unlockedThemeIDs.Count > 0)
             {
                 randomThemeID = unlockedThemeIDs[UnityEngine.Random.Range(0, unlockedThemeIDs.Count)];
             }
