@@ -158,7 +158,7 @@ public static class Program
         return t_oneTap == null ? null : t_oneTap.viewsManager.panelsManager.CurrentPanel;
     }
 
-    /// <summary>The open panel, the texts and buttons shown, the character's and the falling fillings' x.</summary>
+    /// <summary>The open panel, the texts and buttons shown, the character's and the falling fillings' x, the wallpaper.</summary>
     public static string View()
     {
         var t_view = new StringBuilder();
@@ -191,6 +191,7 @@ public static class Program
                     t_view.Append(" ").Append(t_filling.GetComponent<SpriteRenderer>().sprite.name).Append(" x=").Append(F(t_filling.transform.position.x)).Append(" y=").Append(F(t_filling.transform.position.y));
                 }
             }
+            t_view.Append("\n  wallpaper: ").Append(GameObject.Find("Wallpaper1").GetComponent<SpriteRenderer>().sprite.name);
         }
         return t_view.ToString();
     }
