@@ -39,14 +39,18 @@ namespace UnityEngine
         public static int FrameCount { get { return s_frame; } }
 
         /// <summary>
-        /// Forgets every object, scene, timer and saved state held in memory, and points the
-        /// persistent data folder at a_dataPath (null keeps the setting's folder).
+        /// Ends every object as quitting does (OnDisable, OnDestroy), forgets the scenes, timers
+        /// and saved state held in memory, and points the persistent data folder at a_dataPath
+        /// (null keeps the setting's folder).
         /// </summary>
         public static void Reset(string a_dataPath = null)
         {
             foreach (GameObject t_object in s_objects.ToArray())
             {
-                MarkDestroyed(t_object);
+                if (t_object.transform.m_parent == null)
+                {
+                    DestroyNow(t_object);
+                }
             }
             s_objects.Clear();
             s_coroutines.Clear();
