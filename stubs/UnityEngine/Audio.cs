@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's audio: AudioClip, AudioSource and UnityEngine.Audio's mixer, groups
-// and snapshots. Nothing is heard; the mixer records which snapshot is active.
+// and snapshots. Nothing is heard; the mixer records (and prints) which snapshot is active.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -67,6 +67,7 @@ namespace UnityEngine.Audio
         public void TransitionTo(float a_timeToReach)
         {
             audioMixer.ActiveSnapshot = this;
+            System.Console.WriteLine("[Audio] mixer " + audioMixer.name + " moved to snapshot " + name);
         }
     }
 }
