@@ -46,12 +46,11 @@ namespace FyberPlugin
             Console.WriteLine("[Ads] Fyber started for app " + m_appId);
         }
 
-        /// <summary>Not started, user values and callback subscribers cleared (for tests).</summary>
+        /// <summary>Not started, user values cleared (for tests).</summary>
         public static void Reset()
         {
             IsStarted = false;
             User.Clear();
-            FyberCallback.Clear();
         }
     }
 
@@ -77,13 +76,6 @@ namespace FyberPlugin
         public static void RaiseBannerAdClicked(BannerAd banner) => BannerAdClicked?.Invoke(banner);
         public static void RaiseBannerAdError(BannerAd banner, string message) => BannerAdError?.Invoke(banner, message);
         public static void RaiseBannerAdLeftApplication(BannerAd banner) => BannerAdLeftApplication?.Invoke(banner);
-
-        /// <summary>A new process has no subscribers: those of a previous boot are dropped.</summary>
-        internal static void Clear()
-        {
-            NativeError = null; AdAvailable = null; AdNotAvailable = null; RequestFail = null; AdStarted = null; AdFinished = null;
-            BannerAdClicked = null; BannerAdError = null; BannerAdLeftApplication = null;
-        }
     }
 
     public class RequestError
