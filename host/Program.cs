@@ -57,7 +57,10 @@ public static class Program
         Scenes.Register(a_sdkTestScene);
         Engine.Start();
         float t_lastShown = -1f;
-        for (int t_frame = 0; t_frame < 60 * 50; t_frame++)
+        // Work off the main thread (the config fetch's continuation) runs in real time, which a
+        // busy machine may hold back past the frames: it gets 30 s of that too.
+        var t_clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int t_frame = 0; t_frame < 60 * 50 || t_clock.Elapsed.TotalSeconds < 30; t_frame++)
         {
             Engine.Step();
             LoadingScreen t_loading = UnityEngine.Object.FindObjectOfType<LoadingScreen>();

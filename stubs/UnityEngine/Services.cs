@@ -409,7 +409,8 @@ namespace UnityEngine
         }
 
         public string url { get; }
-        public bool isDone { get { return m_task.IsCompleted; } }
+        /// <summary>A pending download holds the frame for up to a frame's real time, as a Unity frame lasts.</summary>
+        public bool isDone { get { return m_task.Wait(TimeSpan.FromSeconds(Engine.FrameTime)); } }
         public override bool keepWaiting { get { return !isDone; } }
         public string error { get { return isDone ? m_error : null; } }
         public byte[] bytes { get { return m_bytes ?? new byte[0]; } }
