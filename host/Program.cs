@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using DalmeTor.OneTapUI;
@@ -57,9 +58,16 @@ public static class Program
         Scenes.Register(a_sdkTestScene);
         Engine.Start();
         float t_lastShown = -1f;
-        for (int t_frame = 0; t_frame < 60 * 50; t_frame++)
+        // Frames take no real time here, yet boot waits on task continuations that run on the
+        // thread pool: allow 50 s of real time, and give the pool the CPU while work is queued.
+        var t_clock = System.Diagnostics.Stopwatch.StartNew();
+        while (t_clock.Elapsed.TotalSeconds < 50)
         {
             Engine.Step();
+            if (ThreadPool.PendingWorkItemCount > 0)
+            {
+                Thread.Sleep(1);
+            }
             LoadingScreen t_loading = UnityEngine.Object.FindObjectOfType<LoadingScreen>();
             if (a_printProgress && t_loading != null && t_loading.m_loadingBarFillImage.fillAmount - t_lastShown >= 0.1f)
             {
