@@ -133,6 +133,12 @@ namespace UnityEngine
             ResumeCoroutines(true);
             ProcessDestroys();
             Time.time += FrameTime;
+            // Frames take no real time here, while downloads and task continuations run on the
+            // thread pool: a frame gives the pool the CPU while work is queued.
+            if (System.Threading.ThreadPool.PendingWorkItemCount > 0)
+            {
+                System.Threading.Thread.Sleep(1);
+            }
         }
 
         /// <summary>Runs a_action after a_delay seconds of game time while a_owner lives.</summary>
