@@ -57,7 +57,10 @@ public static class Program
         Scenes.Register(a_sdkTestScene);
         Engine.Start();
         float t_lastShown = -1f;
-        for (int t_frame = 0; t_frame < 60 * 50; t_frame++)
+        // The boot also waits on work in the thread pool (fetches), which a busy machine may start
+        // late: give up only after 3000 frames and 30 s.
+        var t_clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int t_frame = 0; t_frame < 60 * 50 || t_clock.ElapsedMilliseconds < 30000; t_frame++)
         {
             Engine.Step();
             LoadingScreen t_loading = UnityEngine.Object.FindObjectOfType<LoadingScreen>();
