@@ -429,7 +429,7 @@ public class GameManager : MonoBehaviour
         if(a_win)
         {
             saveData.levelNum = m_level + 1;
-            m_gameDataLoader.UpdateScore(saveData.levelNum+1);
+            m_gameDataLoader.UpdateScore(saveData.levelNum);
             m_analyticsManager.SetLevel(m_level + 1);
         }
         else
