@@ -273,11 +273,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void ParentChanged(GameObject a_object, bool a_wasActive)
-        {
-            ActiveChanged(a_object, a_wasActive);
-        }
-
         internal static void EnabledChanged(Behaviour a_behaviour)
         {
             if (s_suspend > 0 || a_behaviour.gameObject.m_isPrefab || !a_behaviour.m_awoken || !a_behaviour.gameObject.activeInHierarchy)

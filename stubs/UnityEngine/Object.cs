@@ -389,7 +389,7 @@ namespace UnityEngine
             {
                 position = t_world;
             }
-            Engine.ParentChanged(m_gameObject, t_wasActive);
+            Engine.ActiveChanged(m_gameObject, t_wasActive);
         }
 
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
