@@ -76,6 +76,7 @@ public class CrossPromotionPlaceholder : MonoBehaviour
 
         // CreateUI must have run first, or Show only logs an error.
         m_promotionUI.gameObject.SetActive(true);
+        AdManager.Instance.Locked = true;
 
         //Display the provided data on our cross promotion UI
         m_promotionUI.Refresh(a_data);

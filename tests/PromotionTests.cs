@@ -39,15 +39,19 @@ public class PromotionTests
     }
 
     [Fact]
-    public void FirstBootShowsThePromotionAndConfirmOpensItsUrlAndHides()
+    public void FirstBootShowsThePromotionOverLockedAdsAndConfirmOpensItsUrlAndHides()
     {
         Boot();
         Assert.True(Shown());
         Assert.Equal(2f, UnityEngine.Object.FindObjectOfType<AspectRatioFitter>().aspectRatio);
+        AdManager.Instance.RequestInterstitialAd("Default");
+        Engine.Run(0.1f);
+        Assert.False(AdManager.Instance.StartInterstitialAd());
 
         Program.Press("Open Promotion");
         Assert.Equal(new[] { URL }, Engine.OpenedUrls);
         Assert.False(Shown());
+        Assert.True(AdManager.Instance.StartInterstitialAd());
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -95,20 +99,20 @@ public class PromotionTests
     }
 
     [Fact]
-    public void MiniPromosLoadTheirImagesAndTheHomePanelUsesTheFirst()
+    public void MiniPromosLoadTheirImagesAndTheHomePanelUsesTheFirstLoaded()
     {
         string t_data = Game.FreshDevice();
         Boot(t_data, ", \"CrossPromo_MiniPromo_Enabled\": true, \"CrossPromo_MiniPromo_PromoCount\": 2, \"CrossPromo_MiniPromo_ImageURL1\": \""
-            + new Uri(Path.Combine(t_data, "promo.png")) + "\", \"CrossPromo_MiniPromo_AffirmativeAction1\": \"https://example.com/mini1\""
-            + ", \"CrossPromo_MiniPromo_ImageURL2\": \"" + new Uri(Path.Combine(t_data, "missing.png")) + "\"");
+            + new Uri(Path.Combine(t_data, "missing.png")) + "\", \"CrossPromo_MiniPromo_ImageURL2\": \"" + new Uri(Path.Combine(t_data, "promo.png"))
+            + "\", \"CrossPromo_MiniPromo_AffirmativeAction2\": \"https://example.com/mini2\"");
         MiniPromoData t_mini = PromotionManager.Instance.LoadedMiniPromoData;
-        Assert.Equal(320, t_mini.options[0].Texture2d.width);
-        Assert.Null(t_mini.options[1].Texture2d);
+        Assert.Null(t_mini.options[0].Texture2d);
+        Assert.Equal(320, t_mini.options[1].Texture2d.width);
 
         OneTapManager.Instance.OpenPanel(PanelID.HOME);
         Engine.Run(0.1f);
         Assert.Equal(160, GameObject.Find("MiniPromoImage").GetComponent<Image>().sprite.texture.height);
         Program.Press("Mini Promo");
-        Assert.Equal(new[] { "https://example.com/mini1" }, Engine.OpenedUrls);
+        Assert.Equal(new[] { "https://example.com/mini2" }, Engine.OpenedUrls);
     }
 }

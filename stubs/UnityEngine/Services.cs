@@ -32,7 +32,15 @@ namespace UnityEngine
         public static void LogWarning(object a_message, Object a_context) { LogWarning(a_message); }
         public static void LogError(object a_message) { Console.WriteLine("Error: " + a_message); }
         public static void LogError(object a_message, Object a_context) { LogError(a_message); }
-        public static void LogException(Exception a_exception) { Console.WriteLine("Exception: " + a_exception); }
+        /// <summary>The engine's log callback for exceptions, which an error reporter listens to.</summary>
+        internal static event Action<Exception> ExceptionLogged;
+
+        public static void LogException(Exception a_exception)
+        {
+            Console.WriteLine("Exception: " + a_exception);
+            ExceptionLogged?.Invoke(a_exception);
+        }
+
         public static void LogException(Exception a_exception, Object a_context) { LogException(a_exception); }
     }
 

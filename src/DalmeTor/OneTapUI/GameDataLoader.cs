@@ -58,6 +58,7 @@ namespace DalmeTor.OneTapUI
         {
             m_currencyText.text = Currency.ToString();
             m_bestScoreText.text = PlayerPrefs.GetInt(BEST_SCORE_KEY, 0).ToString();
+            SelectLastTheme();
         }
 
         public StoreItemClass GetItem(string a_id)
@@ -105,7 +106,7 @@ namespace DalmeTor.OneTapUI
         }
 
         /// <summary>
-        /// Called once by the scene at game start: selects the theme chosen last, RANDOM at first.
+        /// Called once as the game scene starts: selects the theme chosen last, RANDOM at first.
         /// </summary>
         public void SelectLastTheme()
         {

@@ -233,11 +233,7 @@ namespace DalmeTor.OneTapUI
         private MiniPromoOption GetMiniPromo()
         {
             MiniPromoData t_data = PromotionManager.Instance.LoadedMiniPromoData;
-            if (t_data.options == null || t_data.options.Count == 0 || t_data.options[0].Texture2d == null)
-            {
-                return null;
-            }
-            return t_data.options[0];
+            return t_data.options == null ? null : t_data.options.Find(a_option => a_option.Texture2d != null);
         }
     }
 }
