@@ -161,7 +161,7 @@ public static class Program
         return t_oneTap == null ? null : t_oneTap.viewsManager.panelsManager.CurrentPanel;
     }
 
-    /// <summary>The open panel, the texts and buttons shown, the character's and the falling fillings' x, the wallpaper.</summary>
+    /// <summary>The open panel, the texts and buttons shown, the character's, the stack top's and the falling fillings' x, the wallpaper.</summary>
     public static string View()
     {
         var t_view = new StringBuilder();
@@ -186,7 +186,7 @@ public static class Program
         ElveDor t_elveDor = UnityEngine.Object.FindObjectOfType<ElveDor>();
         if (t_elveDor != null)
         {
-            t_view.Append("\n  character x=").Append(F(t_elveDor.transform.position.x)).Append("  falling:");
+            t_view.Append("\n  character x=").Append(F(t_elveDor.transform.position.x)).Append("  top x=").Append(F(StackTop(t_elveDor).position.x)).Append("  falling:");
             foreach (SandwichFilling t_filling in Engine.FindAll<SandwichFilling>())
             {
                 if (!t_filling.IsStacked)
@@ -197,6 +197,20 @@ public static class Program
             t_view.Append("\n  wallpaper: ").Append(GameObject.Find("Wallpaper1").GetComponent<SpriteRenderer>().sprite.name);
         }
         return t_view.ToString();
+    }
+
+    /// <summary>The top of the stack as a player sees it: the highest caught piece, else the character's bread slice.</summary>
+    public static Transform StackTop(ElveDor a_elveDor)
+    {
+        Transform t_top = a_elveDor.transform;
+        foreach (SandwichFilling t_filling in Engine.FindAll<SandwichFilling>())
+        {
+            if (t_filling.IsStacked && t_filling.transform.position.y > t_top.position.y)
+            {
+                t_top = t_filling.transform;
+            }
+        }
+        return t_top;
     }
 
     static string F(float a_value)

@@ -23,8 +23,8 @@ public class PlayTests
     }
 
     /// <summary>
-    /// Steers under (or well away from) the nearest falling filling until a_done holds; false when
-    /// a_seconds pass first.
+    /// Steers the top of the stack under (or well away from) the nearest falling filling until
+    /// a_done holds; false when a_seconds pass first.
     /// </summary>
     static bool Play(Func<bool> a_done, bool a_catch = true, float a_seconds = 60f)
     {
@@ -35,7 +35,8 @@ public class PlayTests
         {
             SandwichFilling t_target = s_game.GetClosestFallingFilling();
             float t_x = t_elveDor.transform.position.x + t_body.velocity.x * 0.3f;
-            float t_goal = t_target == null ? t_x : t_target.transform.position.x + (a_catch ? 0f : 2.5f);
+            float t_topOffset = Program.StackTop(t_elveDor).position.x - t_elveDor.transform.position.x;
+            float t_goal = t_target == null ? t_x : t_target.transform.position.x - t_topOffset + (a_catch ? 0f : 2.5f);
             Input.SetKey(KeyCode.LeftArrow, t_goal < t_x - 0.1f);
             Input.SetKey(KeyCode.RightArrow, t_goal > t_x + 0.1f);
             Engine.Step();

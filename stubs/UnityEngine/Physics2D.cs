@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's 2D physics, lite: bodies with velocity, forces, drag and gravity;
 // unrotated box colliders; OnCollisionEnter2D / OnTriggerEnter2D sent once per contact; a falling
-// body that lands on a collider rests on top of it and moves with it from then on.
+// body that lands with its centre over a collider rests on top of it and moves with it from then on;
+// one whose centre is not over it slides off: it falls on and touches nothing more but triggers.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,6 +15,7 @@ namespace UnityEngine
         public bool simulated = true;
         [System.NonSerialized] internal Transform m_restingOn;
         [System.NonSerialized] internal Vector3 m_restingAt;
+        [System.NonSerialized] internal bool m_slidOff;
 
         public void AddForce(Vector2 a_force)
         {
@@ -112,6 +114,10 @@ namespace UnityEngine
                     {
                         continue;
                     }
+                    if (!t_a.isTrigger && !t_b.isTrigger && (SlidOff(t_bodyA) || SlidOff(t_bodyB)))
+                    {
+                        continue;
+                    }
                     var t_pair = (t_a, t_b);
                     t_touching.Add(t_pair);
                     if (!s_contacts.Add(t_pair))
@@ -139,16 +145,30 @@ namespace UnityEngine
             s_contacts.IntersectWith(t_touching);
         }
 
+        static bool SlidOff(Rigidbody2D a_body)
+        {
+            return a_body != null && a_body.m_slidOff;
+        }
+
         static bool Overlap(Rect a_a, Rect a_b)
         {
             return a_a.x < a_b.x + a_b.width && a_b.x < a_a.x + a_a.width && a_a.y < a_b.y + a_b.height && a_b.y < a_a.y + a_a.height;
         }
 
-        /// <summary>Puts the falling body on top of what it hit; it follows that object from now on.</summary>
+        /// <summary>
+        /// Puts the falling body on top of what it hit, and it follows that object from now on; when
+        /// its centre is not over what it hit, it slides off and falls on.
+        /// </summary>
         static void Land(Rigidbody2D a_body, BoxCollider2D a_own, BoxCollider2D a_other)
         {
             Rect t_own = a_own.Bounds;
             Rect t_other = a_other.Bounds;
+            float t_centreX = t_own.x + t_own.width / 2f;
+            if (t_centreX < t_other.x || t_centreX > t_other.x + t_other.width)
+            {
+                a_body.m_slidOff = true;
+                return;
+            }
             Vector3 t_position = a_body.transform.position;
             t_position.y += t_other.y + t_other.height - t_own.y;
             a_body.transform.position = t_position;
