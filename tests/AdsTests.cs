@@ -61,7 +61,7 @@ public class AdsTests
     }
 
     [Fact]
-    public void RewardedVideoPaysOnlyWhenItFinishesOkWithCloseFinished()
+    public void RewardedVideoPaysOnlyWhenItFinishesOkWithCloseFinishedOncePerHomeOpening()
     {
         Game.Boot();
         LoseRound("Tap to make sandwich");
@@ -73,6 +73,15 @@ public class AdsTests
 
         Program.Press("Watch Ad");
         Assert.Equal(t_coins + 15, OneTapManager.Instance.gameDataLoader.Currency);
+        Program.Press("Watch Ad");
+        Assert.Equal(t_coins + 15, OneTapManager.Instance.gameDataLoader.Currency);
+        Assert.Equal(2, FirebaseAnalytics.LoggedEvents.Count(e => e.Name == "rewarded_ad_tapped"));
+        Assert.Equal(1, FirebaseAnalytics.LoggedEvents.Count(e => e.Name == "rewarded_ad_completed"));
+
+        OneTapManager.Instance.ClosePanel(PanelID.HOME);
+        OneTapManager.Instance.OpenPanel(PanelID.HOME);
+        Program.Press("Watch Ad");
+        Assert.Equal(t_coins + 30, OneTapManager.Instance.gameDataLoader.Currency);
     }
 
     [Fact]
@@ -97,6 +106,7 @@ public class AdsTests
         Assert.Empty(t_dispensed);
         Assert.False(AdsRemoved);
         Assert.True(AdManager.Instance.HasVisibleAds);
+        Assert.Contains(FirebaseAnalytics.LoggedEvents, e => e.Name == "in_app_purchase_tapped" && Equals(e.Parameters["product_id"], "removeadverts"));
         Assert.DoesNotContain(FirebaseAnalytics.LoggedEvents, e => e.Name == "in_app_purchase_verified");
 
         UnityPurchasing.ApprovePurchaseForTest("removeadverts");
@@ -108,6 +118,7 @@ public class AdsTests
         Assert.False(AdManager.Instance.HasVisibleAds);
         Assert.Equal("true", User.GetCustomValue("removed_ads"));
         Assert.Contains(FirebaseAnalytics.LoggedEvents, e => e.Name == "in_app_purchase_verified");
+        Assert.Equal("True", FirebaseAnalytics.UserProperties["no_ads"]);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Firebase.Analytics;
-using FyberPlugin;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using DalmeTor.OneTapUI;
 using Xunit;
 
@@ -129,40 +127,6 @@ public class HomeTests
         Program.Press("Social Reward");
         Program.Press("Rate");
         Assert.Equal(60, Coins);
-    }
-
-    [Fact]
-    public void RewardedAdGivesCoinsOnlyOnCompletionOncePerHomeOpening()
-    {
-        ToHome();
-        FyberCallback.RaiseAdFinished(new AdResult(AdFormat.REWARDED_VIDEO, AdStatus.OK, "CLOSE_ABORTED"));
-        Assert.Equal(0, Coins);
-
-        Program.Press("Watch Ad");
-        Assert.Equal(15, Coins);
-        Program.Press("Watch Ad");
-        Assert.Equal(15, Coins);
-        Assert.Equal(2, Logged("rewarded_ad_tapped"));
-        Assert.Equal(1, Logged("rewarded_ad_completed"));
-
-        OneTapManager.Instance.ClosePanel(PanelID.HOME);
-        OneTapManager.Instance.OpenPanel(PanelID.HOME);
-        Program.Press("Watch Ad");
-        Assert.Equal(30, Coins);
-    }
-
-    [Fact]
-    public void RemoveAdsCompletesOnlyWhenThePurchaseSucceeds()
-    {
-        ToHome();
-        Program.Press("Remove Ads");
-        Assert.Equal(1, Logged("in_app_purchase_tapped", "product_id", "removeadverts"));
-        Assert.Equal(0, Logged("in_app_purchase_verified"));
-
-        UnityPurchasing.ApprovePurchaseForTest("removeadverts");
-        Program.Press("Remove Ads");
-        Assert.Equal(1, Logged("in_app_purchase_verified"));
-        Assert.Equal("True", FirebaseAnalytics.UserProperties["no_ads"]);
     }
 
     [Fact]

@@ -50,7 +50,6 @@ namespace Firebase.Analytics
         /// <summary>Events received while collection is enabled, oldest first.</summary>
         public static readonly List<(string Name, Dictionary<string, object> Parameters)> LoggedEvents = new();
         public static readonly Dictionary<string, string> UserProperties = new();
-        public static string CurrentScreen { get; private set; }
         public static bool CollectionEnabled { get; private set; } = true;
 
         public static void LogEvent(string name) => LogEvent(name, new Parameter[0]);
@@ -70,7 +69,7 @@ namespace Firebase.Analytics
             Console.WriteLine("[Analytics] user property " + name + "=" + property);
         }
 
-        public static void SetCurrentScreen(string screenName, string screenClass) => CurrentScreen = screenName;
+        public static void SetCurrentScreen(string screenName, string screenClass) { }
 
         public static void SetAnalyticsCollectionEnabled(bool enabled) => CollectionEnabled = enabled;
 
@@ -79,7 +78,6 @@ namespace Firebase.Analytics
         {
             LoggedEvents.Clear();
             UserProperties.Clear();
-            CurrentScreen = null;
             CollectionEnabled = true;
         }
     }

@@ -13,9 +13,7 @@ namespace FyberPlugin
 
     public static class FyberLogger
     {
-        public static bool IsLoggingEnabled { get; private set; }
-
-        public static void EnableLogging(bool shouldLog) => IsLoggingEnabled = shouldLog;
+        public static void EnableLogging(bool shouldLog) { }
     }
 
     public static class IntegrationAnalyzer
@@ -67,15 +65,10 @@ namespace FyberPlugin
         public static event Action<BannerAd, string> BannerAdError;
         public static event Action<BannerAd> BannerAdLeftApplication;
 
-        public static void RaiseNativeError(string message) => NativeError?.Invoke(message);
         public static void RaiseAdAvailable(Ad ad) => AdAvailable?.Invoke(ad);
-        public static void RaiseAdNotAvailable(AdFormat format) => AdNotAvailable?.Invoke(format);
         public static void RaiseRequestFail(RequestError error) => RequestFail?.Invoke(error);
         public static void RaiseAdStarted(Ad ad) => AdStarted?.Invoke(ad);
         public static void RaiseAdFinished(AdResult result) => AdFinished?.Invoke(result);
-        public static void RaiseBannerAdClicked(BannerAd banner) => BannerAdClicked?.Invoke(banner);
-        public static void RaiseBannerAdError(BannerAd banner, string message) => BannerAdError?.Invoke(banner, message);
-        public static void RaiseBannerAdLeftApplication(BannerAd banner) => BannerAdLeftApplication?.Invoke(banner);
     }
 
     public class RequestError
@@ -117,8 +110,6 @@ namespace FyberPlugin
 
         public NetworkBannerSize Size { get; }
         public string Position { get; private set; } = "bottom";
-        public bool IsShowing { get; private set; }
-        public bool IsDestroyed { get; private set; }
 
         public BannerAd DisplayAtTop() { Position = "top"; return this; }
 
@@ -126,16 +117,15 @@ namespace FyberPlugin
 
         public override void Start()
         {
-            IsShowing = true;
             Print("started at the " + Position);
             FyberCallback.RaiseAdStarted(this);
         }
 
-        public void Hide() { IsShowing = false; Print("hidden"); }
+        public void Hide() { Print("hidden"); }
 
-        public void Show() { IsShowing = true; Print("shown"); }
+        public void Show() { Print("shown"); }
 
-        public void Destroy() { IsShowing = false; IsDestroyed = true; Print("destroyed"); }
+        public void Destroy() { Print("destroyed"); }
 
         private void Print(string change) => Console.WriteLine("[Ads] BANNER " + PlacementId + " " + change);
     }
@@ -198,24 +188,20 @@ namespace FyberPlugin
 
     public class RewardedVideoRequester : Requester<RewardedVideoRequester>
     {
-        public bool NotifiesUser { get; private set; }
-
         private RewardedVideoRequester() : base(AdFormat.REWARDED_VIDEO) { }
 
         public static RewardedVideoRequester Create() => new RewardedVideoRequester();
 
-        public RewardedVideoRequester NotifyUserOnCompletion(bool notifyUser) { NotifiesUser = notifyUser; return this; }
+        public RewardedVideoRequester NotifyUserOnCompletion(bool notifyUser) => this;
     }
 
     public class OfferWallRequester : Requester<OfferWallRequester>
     {
-        public bool ClosesOnRedirect { get; private set; }
-
         private OfferWallRequester() : base(AdFormat.OFFER_WALL) { }
 
         public static OfferWallRequester Create() => new OfferWallRequester();
 
-        public OfferWallRequester CloseOnRedirect(bool closeOnRedirect) { ClosesOnRedirect = closeOnRedirect; return this; }
+        public OfferWallRequester CloseOnRedirect(bool closeOnRedirect) => this;
     }
 
     public class BannerRequester : Requester<BannerRequester>

@@ -512,18 +512,6 @@ namespace UnityEngine
             return t_coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour a_owner, Coroutine a_only)
-        {
-            foreach (Coroutine t_coroutine in s_coroutines.ToArray())
-            {
-                if (t_coroutine.m_owner == a_owner && (a_only == null || a_only == t_coroutine))
-                {
-                    t_coroutine.m_done = true;
-                    s_coroutines.Remove(t_coroutine);
-                }
-            }
-        }
-
         /// <summary>
         /// Runs the coroutine until its next wait: null, false or any other value waits one frame,
         /// WaitForEndOfFrame waits for this frame's end, a nested IEnumerator runs in place, and a

@@ -17,8 +17,6 @@ namespace UnityEngine
         public static Vector2 one { get { return new Vector2(1, 1); } }
         public static Vector2 left { get { return new Vector2(-1, 0); } }
         public static Vector2 right { get { return new Vector2(1, 0); } }
-        public static Vector2 up { get { return new Vector2(0, 1); } }
-        public static Vector2 down { get { return new Vector2(0, -1); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
@@ -47,9 +45,7 @@ namespace UnityEngine
         public Vector3(float a_x, float a_y) { x = a_x; y = a_y; z = 0; }
         public Vector3(float a_x, float a_y, float a_z) { x = a_x; y = a_y; z = a_z; }
 
-        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-        public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 
@@ -58,8 +54,6 @@ namespace UnityEngine
             a_t = Mathf.Clamp01(a_t);
             return a_a + (a_b - a_a) * a_t;
         }
-
-        public static float Distance(Vector3 a_a, Vector3 a_b) { return (a_a - a_b).magnitude; }
 
         public static Vector3 operator +(Vector3 a_a, Vector3 a_b) { return new Vector3(a_a.x + a_b.x, a_a.y + a_b.y, a_a.z + a_b.z); }
         public static Vector3 operator -(Vector3 a_a, Vector3 a_b) { return new Vector3(a_a.x - a_b.x, a_a.y - a_b.y, a_a.z - a_b.z); }
@@ -87,8 +81,6 @@ namespace UnityEngine
         public Color(float a_r, float a_g, float a_b, float a_a) { r = a_r; g = a_g; b = a_b; a = a_a; }
 
         public static Color white { get { return new Color(1, 1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
@@ -136,7 +128,6 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Rad2Deg = 180f / PI;
-        public const float Deg2Rad = PI / 180f;
 
         public static float Clamp(float a_value, float a_min, float a_max) { return a_value < a_min ? a_min : a_value > a_max ? a_max : a_value; }
         public static int Clamp(int a_value, int a_min, int a_max) { return a_value < a_min ? a_min : a_value > a_max ? a_max : a_value; }
@@ -148,7 +139,6 @@ namespace UnityEngine
         public static int FloorToInt(float a_value) { return (int)Math.Floor(a_value); }
         public static int RoundToInt(float a_value) { return (int)Math.Round(a_value, MidpointRounding.ToEven); }
         public static float Min(float a_a, float a_b) { return a_a < a_b ? a_a : a_b; }
-        public static float Max(float a_a, float a_b) { return a_a > a_b ? a_a : a_b; }
         public static int Max(int a_a, int a_b) { return a_a > a_b ? a_a : a_b; }
     }
 

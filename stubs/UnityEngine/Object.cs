@@ -38,8 +38,6 @@ namespace UnityEngine
 
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
-        public int GetInstanceID() { return GetHashCode(); }
-
         public override string ToString() { return name; }
 
         public static void Destroy(Object a_object) { Engine.Destroy(a_object); }
@@ -209,20 +207,6 @@ namespace UnityEngine
             }
         }
 
-        public static GameObject FindWithTag(string a_tag) { return FindGameObjectWithTag(a_tag); }
-
-        public static GameObject FindGameObjectWithTag(string a_tag)
-        {
-            foreach (GameObject t_object in Engine.Objects)
-            {
-                if (t_object.tag == a_tag && t_object.activeInHierarchy)
-                {
-                    return t_object;
-                }
-            }
-            return null;
-        }
-
         public static GameObject Find(string a_name)
         {
             foreach (GameObject t_object in Engine.Objects)
@@ -289,12 +273,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator a_routine) { return Engine.StartCoroutine(this, a_routine); }
-
-        public void StopCoroutine(Coroutine a_routine) { Engine.StopCoroutines(this, a_routine); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-
-        public static void print(object a_message) { Debug.Log(a_message); }
     }
 
     public class ScriptableObject : Object
@@ -348,17 +326,11 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles { get { return m_localEulerAngles; } set { m_localEulerAngles = value; } }
 
-        public Vector3 eulerAngles { get { return m_localEulerAngles; } set { m_localEulerAngles = value; } }
-
         public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
 
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
 
         public Transform root { get { return m_parent == null ? this : m_parent.root; } }
-
-        public int childCount { get { return m_children.Count; } }
-
-        public Transform GetChild(int a_index) { return m_children[a_index]; }
 
         public Transform Find(string a_name)
         {
@@ -402,7 +374,6 @@ namespace UnityEngine
         public Vector2 offsetMin;
         public Vector2 offsetMax;
         public Vector2 anchoredPosition;
-        public Vector2 sizeDelta;
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
     }
 

@@ -27,7 +27,6 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition) { this.definition = definition; }
 
         public ProductDefinition definition { get; }
-        public bool hasReceipt => receipt != null;
         public string receipt { get; private set; }
         public string transactionID { get; private set; }
 
@@ -107,12 +106,10 @@ namespace UnityEngine.Purchasing
     public static class UnityPurchasing
     {
         private static readonly List<string> s_approved = new();
+        /// <summary>Non-consumables paid for (product id to transaction id).</summary>
         private static readonly Dictionary<string, string> s_owned = new();
         private static readonly HashSet<string> s_pending = new();
         private static int s_transactionCount;
-
-        /// <summary>Non-consumables paid for (product id to transaction id).</summary>
-        public static IReadOnlyDictionary<string, string> OwnedProducts => s_owned;
 
         /// <summary>Ids of delivered purchases not yet completed or confirmed.</summary>
         public static IReadOnlyCollection<string> PendingPurchases => s_pending;

@@ -20,11 +20,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D a_texture, Rect a_rect, Vector2 a_pivot)
         {
-            return new Sprite { texture = a_texture, rect = a_rect, name = a_texture.name };
+            return new Sprite { texture = a_texture, name = a_texture.name };
         }
     }
 
@@ -41,7 +40,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }

@@ -14,13 +14,13 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
+    public enum RuntimePlatform { Android }
 
     public enum SystemLanguage { English }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-    public enum KeyCode { None, A, D, LeftArrow, RightArrow, Space, Escape }
+    public enum KeyCode { None, A, D, LeftArrow, RightArrow }
 
     public static class Debug
     {
@@ -173,12 +173,9 @@ namespace UnityEngine
         static double Number(JsonNode a_node) { return double.Parse(a_node.ToJsonString(), CultureInfo.InvariantCulture); }
 
         public static int GetInt(string a_key, int a_default = 0) { return Values.TryGetValue(a_key, out JsonNode t_node) && t_node.GetValueKind() == JsonValueKind.Number ? (int)Number(t_node) : a_default; }
-        public static float GetFloat(string a_key, float a_default = 0f) { return Values.TryGetValue(a_key, out JsonNode t_node) && t_node.GetValueKind() == JsonValueKind.Number ? (float)Number(t_node) : a_default; }
         public static string GetString(string a_key, string a_default = "") { return Values.TryGetValue(a_key, out JsonNode t_node) && t_node.GetValueKind() == JsonValueKind.String ? t_node.GetValue<string>() : a_default; }
         public static void SetInt(string a_key, int a_value) { Values[a_key] = JsonValue.Create(a_value); }
-        public static void SetFloat(string a_key, float a_value) { Values[a_key] = JsonValue.Create(a_value); }
         public static void SetString(string a_key, string a_value) { Values[a_key] = JsonValue.Create(a_value); }
-        public static bool HasKey(string a_key) { return Values.ContainsKey(a_key); }
         public static void DeleteKey(string a_key) { Values.Remove(a_key); }
 
         public static void Save()

@@ -12,8 +12,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction a_call) { m_listeners.Add(a_call); }
 
-        public void RemoveListener(UnityAction a_call) { m_listeners.Remove(a_call); }
-
         public void RemoveAllListeners() { m_listeners.Clear(); }
 
         public void Invoke()
