@@ -27,13 +27,11 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition) { this.definition = definition; }
 
         public ProductDefinition definition { get; }
-        public string receipt { get; private set; }
         public string transactionID { get; private set; }
 
         internal void SetTransaction(string a_transactionId)
         {
             transactionID = a_transactionId;
-            receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + a_transactionId + "\",\"Payload\":\"\"}";
         }
     }
 
