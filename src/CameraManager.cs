@@ -73,6 +73,7 @@ public class CameraManager : MonoBehaviour
     public void StartGame()
     {
         m_targetPosition = m_gameStartPosition;
+        m_currentState = CameraState.PanningDown;
     }
 
     public void WinGame()
@@ -83,6 +84,7 @@ public class CameraManager : MonoBehaviour
     public void LoseGame()
     {
         m_targetPosition = m_aboveMachinePositionMarker.transform.position;
+        m_currentState = CameraState.PanningUp;
     }
 
     private void FixedUpdate()
@@ -90,8 +92,9 @@ public class CameraManager : MonoBehaviour
         // Move towards target position
         transform.position = Vector3.Lerp(transform.position, m_targetPosition, Time.deltaTime * m_speed);
 
-        // m_currentState starts as PanningDown, the enum's default value. Only PanningDown ever
-        // changes state, and only to FollowingSandwich.
+        // m_currentState starts as PanningDown, the enum's default value, and StartGame sets it
+        // again. PanningDown turns into FollowingSandwich on arrival; LoseGame sets PanningUp, which
+        // leaves the target above the machine.
         if (m_currentState == CameraState.FollowingSandwich)
         {
             if (m_gameManager.CurrentTopSandwichFilling != null)

@@ -37,6 +37,8 @@ public class DeviceInfo {
             delegate(string advertisingId, bool trackingEnabled, string errorMsg)
             {
                 adid = advertisingId;
+                // An answer that comes after the table is built goes into it.
+                if(m_info != null) m_info["User Reference"] = advertisingId;
             }))
         {
             return adid;

@@ -70,6 +70,10 @@ public class InternetCheck {
             GCDebug.Log("No Internet, reason: + " + ex.Message + " with Status:" + ex.Status);
             connected(false);
         }
+        catch(IOException ex) {
+            GCDebug.Log("No Internet, reason: + " + ex.Message);
+            connected(false);
+        }
         
     }
 }

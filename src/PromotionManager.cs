@@ -202,6 +202,7 @@ public class PromotionManager : PriraRen.Skeleton.AbstractBootInstance
 				GCDebug.LogError("[PromotionManager] - Image(s) failed to load.");
 				PriraRen.Skeleton.AdManager.Instance.Locked = false;
 			}
+			www.Dispose();
 		}
 		
 		// The data is only published after every image has been tried, so LoadedMiniPromoData does
@@ -261,6 +262,7 @@ public class PromotionManager : PriraRen.Skeleton.AbstractBootInstance
 			GCDebug.LogError("[PromotionManager] - Image(s) failed to load.");
 			PriraRen.Skeleton.AdManager.Instance.Locked = false;
 		}
+		www.Dispose();
 
 		m_isBootFinished = true;
 

@@ -298,10 +298,8 @@ public class SROptions
         m_userInterests.Clear();
         // Sends an empty array so the ad side is cleared along with the local list.
         AdManager.Instance.SetUserInterests(new string[]{});
-        // The argument is the joined interests text, not a property name. After clearing it is the
-        // empty string.
-        OnPropertyChanged(UserInterests);
-        OnPropertyChanged(UserInterests);
+        OnPropertyChanged(nameof(UserInterests));
+        OnPropertyChanged(nameof(UserInterest));
     }
 
     [Category("Advertising")]
@@ -419,8 +417,8 @@ public class SROptions
             // Fields are cleared only after a successful submit, so a new pair can be typed.
             m_customKey = string.Empty;
             m_customData = string.Empty;
-            OnPropertyChanged(SetCustomValueKey);
-            OnPropertyChanged(SetCustomValueData);
+            OnPropertyChanged(nameof(SetCustomValueKey));
+            OnPropertyChanged(nameof(SetCustomValueData));
         }
     }
 
@@ -528,8 +526,8 @@ public class SROptions
         {
             m_userInterests.Add(m_addedInterest);
             m_addedInterest = string.Empty;
-            OnPropertyChanged(UserInterests);
-            OnPropertyChanged(UserInterests);
+            OnPropertyChanged(nameof(UserInterests));
+            OnPropertyChanged(nameof(UserInterest));
         }
     }
 }

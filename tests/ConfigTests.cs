@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Firebase.Analytics;
 using UnityEngine;
@@ -123,6 +125,12 @@ public class ConfigTests
                 {
                     HttpListenerContext t_context = t_server.GetContext();
                     lock (t_requested) t_requested.Add(t_context.Request.Url.AbsolutePath);
+                    if (t_context.Request.Url.AbsolutePath.StartsWith("/missing/"))
+                    {
+                        // A slow network: the error comes a few frames later.
+                        Thread.Sleep(200);
+                        t_context.Response.StatusCode = 404;
+                    }
                     byte[] t_body = Encoding.UTF8.GetBytes("{ \"test_setting\": 2, \"testObject\": { \"Wassup\": false } }");
                     t_context.Response.OutputStream.Write(t_body, 0, t_body.Length);
                     t_context.Response.Close();
@@ -133,6 +141,19 @@ public class ConfigTests
             Assert.Contains("/test/app-config.json", t_requested);
             Assert.Equal(2, AppConfigManager.AppConfigJSON["test_setting"].AsInt);
             Assert.DoesNotContain("test_setting", File.ReadAllText(Path.Combine(t_data, "globalAppData")));
+
+            // A download that fails holds the boot until the bundled copy has replaced the last config.
+            Engine.Reset(Game.FreshDevice());
+            t_settings.m_remoteConfigFolderURL = t_url + "missing/";
+            typeof(AppConfigManager).GetField("m_finished", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            AppConfigManager t_manager = new GameObject("AppConfig").AddComponent<AppConfigManager>();
+            t_manager.Init();
+            while (!t_manager.IsBootFinished && Engine.FrameCount < 3000)
+            {
+                Engine.Step();
+            }
+            Assert.Equal(1, AppConfigManager.AppConfigJSON["test_setting"].AsInt);
+            t_settings.m_remoteConfigFolderURL = t_url;
 
             t_server.Stop();
             Game.Boot(t_data);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using FyberPlugin;
 using UnityEngine;
@@ -10,10 +11,19 @@ public class DebugToolsTests
     const string DATA = "Segmentation - Set Data for Custom Value";
     const string SUBMIT = "Segmentation - Submit Custom Value";
 
+    /// <summary>The names of the properties that the options panel is told to show again.</summary>
+    static readonly List<string> s_changed = new List<string>();
+
+    static DebugToolsTests()
+    {
+        SROptions.Current.PropertyChanged += (a_sender, a_name) => s_changed.Add(a_name);
+    }
+
     [Fact]
     public void CustomValueNeedsAKeyAndAFullPairIsSentAndCleared()
     {
         Game.Boot();
+        s_changed.Clear();
         Program.Do("option " + KEY + " =");
         Program.Do("option " + DATA + " = gold");
         Program.Do("option " + SUBMIT);
@@ -23,6 +33,7 @@ public class DebugToolsTests
         Program.Do("option " + KEY + " = tier");
         Program.Do("option " + SUBMIT);
         Assert.Equal("gold", User.GetCustomValue("tier"));
+        Assert.Equal(new[] { "SetCustomValueKey", "SetCustomValueData" }, s_changed);
         Assert.Equal(KEY + " = ", Program.Do("option " + KEY));
         Assert.Equal(DATA + " = ", Program.Do("option " + DATA));
     }
@@ -31,6 +42,7 @@ public class DebugToolsTests
     public void InterestsAddedThenSubmittedReachTheAdSdkJoined()
     {
         Game.Boot();
+        s_changed.Clear();
         Program.Do("option Segmentation - Clear All User Interests");
         foreach (string t_interest in new[] { "cheese", "ham" })
         {
@@ -40,6 +52,7 @@ public class DebugToolsTests
         // The field was emptied by the last add, so this adds nothing.
         Program.Do("option Segmentation - Add User Interest");
         Assert.Empty(User.GetInterests());
+        Assert.Equal(new[] { "UserInterests", "UserInterest", "UserInterests", "UserInterest", "UserInterests", "UserInterest" }, s_changed);
         Assert.Equal("Segmentation - User Interests = cheese, ham", Program.Do("option Segmentation - User Interests"));
 
         Program.Do("option Segmentation - Submit User Interests");

@@ -111,6 +111,25 @@ public class PlayTests
     }
 
     [Fact]
+    public void CameraPansUpOnALossThatTheStackOutlivesThenDownOnReplay()
+    {
+        Start();
+        CameraManager t_camera = UnityEngine.Object.FindObjectOfType<CameraManager>();
+        Assert.True(Play(() => s_game.CurrentTopSandwichFilling != null));
+        // A second physics step before the frame ends sees the loss with the stack still standing.
+        t_camera.LoseGame();
+        Engine.Run(0.5f);
+        Assert.InRange(t_camera.transform.position.y, 5f, 12f);
+
+        Assert.True(Play(() => Panel() == PanelID.HOME, a_catch: false));
+        Engine.Run(3f);
+        Program.Press("Replay");
+        Engine.Run(4f);
+        Assert.Equal(CameraManager.CameraState.FollowingSandwich, t_camera.CurrentState);
+        Assert.InRange(t_camera.transform.position.y, -0.1f, 0.1f);
+    }
+
+    [Fact]
     public void ReplayOnHomeStartsTheSameLevelWithFreshCounts()
     {
         Start();

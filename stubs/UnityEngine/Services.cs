@@ -10,6 +10,7 @@ using System.Net.Http;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -377,9 +378,10 @@ namespace UnityEngine
     }
 
     /// <summary>A real GET of an http(s) or file URL, done in the background.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+        readonly CancellationTokenSource m_abort = new CancellationTokenSource();
         readonly Task m_task;
         byte[] m_bytes;
         string m_error;
@@ -396,14 +398,14 @@ namespace UnityEngine
                         m_bytes = File.ReadAllBytes(new Uri(a_url).LocalPath);
                         return;
                     }
-                    using (HttpResponseMessage t_response = await s_client.GetAsync(a_url))
+                    using (HttpResponseMessage t_response = await s_client.GetAsync(a_url, m_abort.Token))
                     {
                         if (!t_response.IsSuccessStatusCode)
                         {
                             m_error = (int)t_response.StatusCode + " " + t_response.ReasonPhrase;
                             return;
                         }
-                        m_bytes = await t_response.Content.ReadAsByteArrayAsync();
+                        m_bytes = await t_response.Content.ReadAsByteArrayAsync(m_abort.Token);
                     }
                 }
                 catch (Exception t_exception)
@@ -435,6 +437,13 @@ namespace UnityEngine
                 }
                 return new Texture2D(8, 8) { name = url };
             }
+        }
+
+        /// <summary>Aborts a download still running and lets go of its data.</summary>
+        public void Dispose()
+        {
+            m_abort.Cancel();
+            m_bytes = null;
         }
     }
 }

@@ -127,6 +127,7 @@ namespace PriraRen.Skeleton
             if (GlobalAppSettingsInstance == null)
             {
                 Debug.LogError("'" + Application.identifier + " Global Settings.asset' file not found. Create an instance (Assets/Create/Global App Settings) at the root of a Resources folder, and set values for your app.");
+                m_finished = true;
                 yield break;
             }
 
@@ -210,7 +211,7 @@ namespace PriraRen.Skeleton
         private static IEnumerator FetchConfigFromRemoteURL(string url, System.Action<string> callback)
         {
             Debug.Log("Fetch remote config : " + url);
-            WWW configFetchRequest = new WWW(url);
+            using WWW configFetchRequest = new WWW(url);
             float timeoutDuration = 0f; // How long we've waited for data to be retrieved
 
             // Time.deltaTime is scaled time, so the limit counts game time. At 60 fps, 15 seconds
@@ -221,10 +222,10 @@ namespace PriraRen.Skeleton
                 yield return false;
             }
 
-            if (configFetchRequest.error != null && configFetchRequest.error != string.Empty)
+            // A download still running after the limit counts as failed; its text is not ready.
+            if (!configFetchRequest.isDone || configFetchRequest.error != null && configFetchRequest.error != string.Empty)
             {
                 Debug.LogError("Config File retrieval failed: " + configFetchRequest.error);
-                m_finished = true;
                 callback(null);
                 yield break;
             }

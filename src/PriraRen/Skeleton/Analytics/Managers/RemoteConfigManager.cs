@@ -95,8 +95,7 @@ namespace PriraRen.Skeleton.Analytics.Managers
 
             if (ConfigLoaded != null)
             {
-                // Always reports true, even after a failed or canceled fetch.
-                ConfigLoaded(true);
+                ConfigLoaded(m_configIsLoaded);
             }
         }
 
@@ -143,6 +142,7 @@ namespace PriraRen.Skeleton.Analytics.Managers
             else if (fetchTask.IsCompleted)
             {
                 Debug.Log("Fetch completed successfully!");
+                m_configIsLoaded = true;
             }
 
             // Cleared on every outcome so the waiting loop always ends.

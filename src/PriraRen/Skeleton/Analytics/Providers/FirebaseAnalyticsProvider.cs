@@ -273,8 +273,6 @@ namespace PriraRen.Skeleton.Analytics.Providers
 
         public override void Init()
         {
-            // CheckDependancies always returns true, so analytics collection is always enabled
-            // here.
             if (CheckDependancies())
             {
                 InitializeAnalytics();
@@ -375,16 +373,11 @@ namespace PriraRen.Skeleton.Analytics.Providers
             
             if (dependencyStatus != DependencyStatus.Available)
             {
-                // The repair runs in the background and its result is not awaited, so the method
-                // returns before it finishes.
-                FirebaseApp.FixDependenciesAsync().ContinueWith(a_task =>
-                {
-                    dependencyStatus = FirebaseApp.CheckDependencies();
-                    return dependencyStatus == DependencyStatus.Available;
-                });
+                // The repair is waited for, so its outcome decides whether analytics is started.
+                dependencyStatus = FirebaseApp.FixDependenciesAsync().Result;
             }
             
-            return true;
+            return dependencyStatus == DependencyStatus.Available;
         }
         
         private static void InitializeAnalytics()
