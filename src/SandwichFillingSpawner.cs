@@ -174,16 +174,16 @@ public class SandwichFillingSpawner : MonoBehaviour
             }
         }
 
-        SandwichFilling filling2;
+        SandwichFilling newFilling;
 
         // The top slice always uses the default prefab, even if its option names one.
         if (option.sandwichFillingPrefab != null && !isTopSlice)
         {
-            filling2 = Instantiate(option.sandwichFillingPrefab);
+            newFilling = Instantiate(option.sandwichFillingPrefab);
         }
         else
         {
-            filling2 = Instantiate(m_SandwichFillingPrefab);
+            newFilling = Instantiate(m_SandwichFillingPrefab);
         }
 
         float basePosX = 0f;
@@ -192,7 +192,7 @@ public class SandwichFillingSpawner : MonoBehaviour
         else
             basePosX = m_elveDor.transform.position.x;
 
-        float newXDirection = (Random.value > .5f) ? 1f / 1f : -1f;
+        float newXDirection = (Random.value > .5f) ? 1f : -1f;
 
         float xDelta = Random.Range(m_minNewSandwichFillingDistance, m_newSandwichFillingDistance) * newXDirection;
         float newPosX = basePosX + xDelta;
@@ -216,10 +216,10 @@ public class SandwichFillingSpawner : MonoBehaviour
 
         // Spawn height follows the camera as it rises. Each piece gets its own depth, one
         // m_zOffset further per spawn.
-        filling2.transform.position = new Vector3(newPosX, m_spawnY + Camera.main.transform.position.y, (m_numSpawned+1) * m_zOffset);
-        filling2.SetFillingOption(option, isTopSlice, isGoldenBean);
+        newFilling.transform.position = new Vector3(newPosX, m_spawnY + Camera.main.transform.position.y, (m_numSpawned+1) * m_zOffset);
+        newFilling.SetFillingOption(option, isTopSlice, isGoldenBean);
 
-        m_gameManager.AddSandwichFilling(filling2);
+        m_gameManager.AddSandwichFilling(newFilling);
         m_crazyMachine.FireSandwichFilling(option);
 
         m_numRemaining--;
@@ -237,10 +237,10 @@ public class SandwichFillingSpawner : MonoBehaviour
                 newMaxRotation = -newMaxRotation;
             }
 
-            filling2.transform.localEulerAngles = new Vector3(0f, 0f, Random.Range(0f, newMaxRotation));
+            newFilling.transform.localEulerAngles = new Vector3(0f, 0f, Random.Range(0f, newMaxRotation));
         }
 
-        m_lastFilling = filling2;
+        m_lastFilling = newFilling;
     }
 }
 
