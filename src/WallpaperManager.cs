@@ -31,7 +31,7 @@ public class WallpaperManager : MonoBehaviour
     private void Awake()
     {
         // Every theme change, including the first, arrives through this event.
-        MonoSingleton<DalmeTor.OneTapUI.OneTapManager>.Instance.OnThemeSelected += new DalmeTor.OneTapUI.OneTapManager.StoreItemDelegate(OnThemeSelected);
+        DalmeTor.OneTapUI.OneTapManager.Instance.OnThemeSelected += OnThemeSelected;
     }
 
     /// <summary>

@@ -38,7 +38,7 @@ namespace PriraRen.Skeleton
             // The manager is told the product was handed out after the ad changes and before the
             // game data records the removal.
             m_purchaseManager.ConfirmProductDispensed(a_product);
-            MonoSingleton<DalmeTor.OneTapUI.OneTapManager>.Instance.gameDataManager.RemoveAdsViaIAP();
+            DalmeTor.OneTapUI.OneTapManager.Instance.gameDataManager.RemoveAdsViaIAP();
         }
 
         protected override void SuccessfulPurchaseEventHandler(UnityEngine.Purchasing.Product a_product)
